@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DamageAnimation : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+    
+    void Update()
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ExperimentActivator : ExperimentDependency
+{
+    private void Awake()
+    {
+        onSatisfied.AddListener(gameObject.SetActive);
+    }
+}
