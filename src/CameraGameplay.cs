@@ -1,5 +1,4 @@
 using UnityEngine;
-using Range = UnityEngine.RangeAttribute;
 
 public class CameraGameplay : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using DordeVel;
-using Range = UnityEngine.RangeAttribute;
 
 [RequireComponent(typeof(Measure))]
 public class DestructableHearts : Destructable

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Const = DordeVel.Const;
 using DordeVel;
-using Range = UnityEngine.RangeAttribute;
 
 public class FXController : MonoBehaviour
 {

@@ -88,6 +88,9 @@ public class Statistics : Singleton<Statistics>
 
 	void OnGameplay(Gameplay instance)
 	{
+		if (instance == null)
+			return;
+
 		instance.onInitialized.AddListener(OnGameplayInitialized);
 
 		Amplitude a = Amplitude.Instance;

@@ -111,6 +111,11 @@ public class UIRatingPlayer : MonoBehaviour
 		tr.localScale = Vector3.one;
 	}
 
+	private void UpdateOrder()
+	{
+		owner.UpdateOrder(this);
+	}
+
 	private void Disable()
 	{
 		enabled = false;

@@ -1,0 +1,4 @@
+public interface IInputButtonsProvider
+{
+    bool this[InputButton button] { get; }
+}

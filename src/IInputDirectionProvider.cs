@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IInputDirectionProvider
+{
+    Vector2 Direction { get; }
+}
