@@ -12,6 +12,7 @@ public class GameController : MonoBehaviour
 
     private PlayersController players;
     private float time;
+    private bool finished;
 
     public readonly UnityEvent onCountdownStart = new UnityEvent();
     public readonly UnityEvent onGameTimerStart = new UnityEvent();
@@ -45,7 +46,7 @@ public class GameController : MonoBehaviour
 
     private void Update()
     {
-        if (players == null || time > gameTime)
+        if (players == null || finished)
         {
             return;
         }
@@ -97,7 +98,7 @@ public class GameController : MonoBehaviour
     private void Finish(int placeIndex)
     {
         IsStarted = false;
-        time = float.MaxValue;
+        finished = true;
         onStarted.Invoke(false);
         onOutcome.Invoke(placeIndex);
     }

@@ -9,7 +9,7 @@ public class UserInfo : DordeVel.SingletonScriptableObject<UserInfo>
 	public Sprite[] rankIcons;
 	public string[] rankNames = { "Rookie", "Brawler", "Smasher", "Wrecker", "Crusher", "Titan" };
 	// The experience that each rank needs, from the start.
-	public int[] rankExperience = { 0, 200, 600, 1400, 3000, 6000 };
+	public int[] rankExperience = { 0, 100, 300, 700, 1500, 3000 };
 	public string[] names = { "Rex", "Brick", "Gorgo", "Mauler", "Tonka", "Quake", "Rubble", "Kaiju", "Bulldozer", "Boulder" };
 
 	public static string StripNickname(string nickname)

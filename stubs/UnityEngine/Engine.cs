@@ -30,6 +30,9 @@ namespace UnityEngine
             internal float time, repeat;
         }
 
+        // Host only: the objects at the top of the hierarchy, in the order they were made.
+        public static IEnumerable<GameObject> Roots => objects.Where(g => !g.transform.parent).ToList();
+
         // Host only: a prefab, an asset outside the scenes: its components get no message until it is instantiated.
         public static GameObject Prefab(string name, params Type[] types)
         {
@@ -49,7 +52,6 @@ namespace UnityEngine
             Time.time += Time.deltaTime;
             Time.timeSinceLevelLoad += Time.deltaTime;
             Time.realtime += Time.fixedDeltaTime;
-            LoadScenes();
             foreach (var b in behaviours.ToList().Where(b => !b.started && b.awake && b.isActiveAndEnabled))
             {
                 b.started = true;
@@ -87,6 +89,7 @@ namespace UnityEngine
                 Send(i.owner, i.method);
             }
             Each("LateUpdate");
+            LoadScenes();
             while (destroys.Count > 0)
             {
                 var o = destroys[0];

@@ -78,10 +78,11 @@ namespace UnityEngine
 
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 
+        // Solid colliders whose bounds meet the capsule, taken as spheres along its segment; triggers are not hit.
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius)
         {
-            var capsule = Bounds.MinMax(Vector3.Min(point0, point1) - Vector3.one * radius, Vector3.Max(point0, point1) + Vector3.one * radius);
-            return Engine.Active<Collider>().Where(c => c.bounds.Intersects(capsule)).ToArray();
+            var spheres = Enumerable.Range(0, 17).Select(i => new Bounds(Vector3.Lerp(point0, point1, i / 16f), Vector3.one * radius * 2)).ToList();
+            return Engine.Active<Collider>().Where(c => !c.isTrigger && spheres.Any(s => c.bounds.Intersects(s))).ToArray();
         }
 
         internal static void Step()

@@ -99,9 +99,16 @@ namespace UnityEngine.UI
         }
     }
 
+    public class ToggleGroup : MonoBehaviour
+    {
+    }
+
     public class Toggle : Selectable
     {
         [SerializeField] private bool m_IsOn;
+
+        // Turning this toggle on turns off the others of its group.
+        public ToggleGroup group;
 
         public ToggleEvent onValueChanged { get; } = new ToggleEvent();
 
@@ -113,6 +120,10 @@ namespace UnityEngine.UI
                 if (m_IsOn != value)
                 {
                     onValueChanged.Invoke(m_IsOn = value);
+                    if (value && group)
+                    {
+                        Engine.Active<Toggle>().Where(t => t != this && t.group == group).ToList().ForEach(t => t.isOn = false);
+                    }
                 }
             }
         }

@@ -1,0 +1,21 @@
+using System;
+
+public static class Program
+{
+    public static void Main()
+    {
+        Host.Start();
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            try
+            {
+                Host.Act(line.Trim());
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                Console.WriteLine($"Cannot read '{line}': click NAME, toggle NAME on|off, type NAME TEXT, press|drag NAME X Y, release NAME, axis H V, tilt X Y, wait SECONDS, look.");
+            }
+        }
+    }
+}
