@@ -82,7 +82,11 @@ namespace UnityEngine
         public static Collider[] OverlapCapsule(Vector3 point0, Vector3 point1, float radius)
         {
             var spheres = Enumerable.Range(0, 17).Select(i => new Bounds(Vector3.Lerp(point0, point1, i / 16f), Vector3.one * radius * 2)).ToList();
-            return Engine.Active<Collider>().Where(c => !c.isTrigger && spheres.Any(s => c.bounds.Intersects(s))).ToArray();
+            return Engine.Active<Collider>().Where(c => !c.isTrigger).Where(c =>
+            {
+                var bounds = c.bounds;
+                return spheres.Any(s => bounds.Intersects(s));
+            }).ToArray();
         }
 
         internal static void Step()

@@ -11,7 +11,22 @@ namespace UnityEngine
         public float fieldOfView = 60;
         public float farClipPlane = 1000;
 
-        public static Camera main => Engine.Active<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+        private static Camera mainCamera;
+        private static int mainFrame = -1;
+
+        // Found once a frame.
+        public static Camera main
+        {
+            get
+            {
+                if (mainFrame != Time.frameCount || !mainCamera)
+                {
+                    mainCamera = Engine.Active<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera"));
+                    mainFrame = Time.frameCount;
+                }
+                return mainCamera;
+            }
+        }
         public static Camera[] allCameras => Engine.Active<Camera>().ToArray();
 
         // Perspective: x and y from 0 to 1 across the view, z the depth in front of the camera.
