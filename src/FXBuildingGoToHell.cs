@@ -63,6 +63,7 @@ public class FXBuildingGoToHell : MonoBehaviour
 
     private IEnumerator GoToHellAnimationRoutine()
     {
+        yield return null;
         var fallSpeed = Vector3.zero;
         while (viewPositionYPossible < view.localPosition.y)
         {

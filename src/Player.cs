@@ -24,6 +24,7 @@ public class Player : MonoBehaviour
     private PlayersController players;
     private float colorHue;
     private Rigidbody body;
+    private Destructable prey;
     private Vector3 wanderTarget;
     private float wanderTime;
 
@@ -93,16 +94,21 @@ public class Player : MonoBehaviour
         }
     }
 
-    // Toward a smaller thing that the sensor holds, else toward a point of the city drawn now and then.
+    // Toward the last smaller thing that the sensor held while it lives, else toward a point of the city drawn now and then.
     private Vector2 Steer()
     {
         var target = sensor ? sensor.AnyCollider : null;
-        var prey = target ? target.GetComponentInParent<Destructable>() : null;
-        var position = transform.position;
-        if (prey && prey.IsAlive && prey.Measure.Value < Measure.Value)
+        var found = target ? target.GetComponentInParent<Destructable>() : null;
+        if (found && found.IsAlive && found.Measure.Value < Measure.Value)
         {
-            var toTarget = target.bounds.center - position;
-            return new Vector2(toTarget.x, toTarget.z).normalized;
+            prey = found;
+        }
+
+        var position = transform.position;
+        if (prey && prey.IsAlive)
+        {
+            var toPrey = prey.transform.position - position;
+            return new Vector2(toPrey.x, toPrey.z).normalized;
         }
 
         if (wanderTime < Time.timeSinceLevelLoad || (wanderTarget - position).magnitude < Measure.Radius)

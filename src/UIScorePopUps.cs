@@ -14,6 +14,7 @@ public class UIScorePopUps : MonoBehaviour
 	public void Init(PlayersController players)
 	{
 		player = players.LocalPlayer;
+		oldMeasure = player.Measure.Value;
 		player.Measure.onValueChanged.AddListener(OnMeasureChanged);
 	}
 
