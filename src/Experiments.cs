@@ -97,7 +97,7 @@ public class Experiments : Singleton<Experiments>
 			{
 				PlayerPrefs.DeleteKey(KeyVariant);
 			}
-			owner.onVariantChanged.Invoke(name, Variant);
+			owner.onVariantChanged.Invoke(name, PlayerPrefs.GetString(KeyVariant));
 		}
 
 		public bool HasVariant => PlayerPrefs.HasKey(KeyVariant);

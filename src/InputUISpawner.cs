@@ -11,6 +11,11 @@ public class InputUISpawner : MonoBehaviour
         OnDirectionProviderChanged(iController.DirectionProviderIndex);
     }
 
+    void OnDestroy()
+    {
+        DordeVel.SingletonScriptableObject<InputController>.Instance.onDirectionProviderIndexChanged.RemoveListener(OnDirectionProviderChanged);
+    }
+
     void OnDirectionProviderChanged(int index)
     {
         if (directionProvider)
