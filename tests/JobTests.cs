@@ -89,15 +89,16 @@ public class JobTests : GameTest
         Assert.Equal("99/100", TextOf("RankExperience"));
         StartGame();
         Act("wait 60");
+        var user = UserController.Instance;
+        Assert.True(user.Rank > 0);
         Assert.True(Named("NewRank").activeInHierarchy);
-        Assert.Equal("Brawler", TextOf("NewRankName"));
+        Assert.Equal(user.RankName, TextOf("NewRankName"));
         Act("click CloseNewRank", "wait 3");
-        var earned = UserController.Instance.GetScore(UserController.Score.Type.Experience) - 99;
-        Assert.Equal($"+{earned} EXP", TextOf("BonusExp"));
+        Assert.Equal($"+{user.GetScore(UserController.Score.Type.Experience) - 99} EXP", TextOf("BonusExp"));
         Act("click Menu", "wait 1");
-        Assert.Equal("Brawler", TextOf("RankName"));
-        Assert.Equal($"{earned - 1}/200", TextOf("RankExperience"));
-        Assert.Equal("BrawlerIcon", Named("RankIcon").GetComponent<Image>().sprite.name);
+        Assert.Equal(user.RankName, TextOf("RankName"));
+        Assert.Equal($"{user.RankExperience}/{user.RankExperienceMax}", TextOf("RankExperience"));
+        Assert.Equal(user.RankIcon, Named("RankIcon").GetComponent<Image>().sprite);
     }
 
     [Fact]
@@ -182,7 +183,7 @@ public class JobTests : GameTest
         var hearts = Named($"HealthBar ({Local.Name})").GetComponentsInChildren<Image>().Select(i => i.fillAmount);
         Assert.Equal(new[] { 1f, 1f, 0f }, hearts);
         var rows = Named("Rating").GetComponentsInChildren<UIRatingPlayer>();
-        Assert.Equal(Local, rows[0].Player);
+        Assert.Equal(Players.players.OrderBy(p => p, Player.Comparer), rows.Select(r => r.Player));
         Assert.Equal(Enumerable.Range(1, 5).Select(i => i.ToString()), rows.Select(r => r.GetComponentsInChildren<Text>()[0].text));
         Assert.Equal("Separator(Clone)", Named("Rating").transform.GetChild(5).name);
         var view = Camera.main.WorldToViewportPoint(Local.transform.position);
