@@ -180,8 +180,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopAllCoroutines() => Engine.coroutines.Where(c => c.owner == this).ToList().ForEach(StopCoroutine);
-
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, 0);
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>

@@ -67,7 +67,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get; }
-        public GameObject gameObject => collider.gameObject;
 
         public ContactPoint GetContact(int index) => contact;
     }

@@ -106,7 +106,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public bool mute;
 
         public void PlayOneShot(AudioClip clip) => Debug.Log($"Sound: {(clip ? clip.name : "none")}{(mute ? " (muted)" : "")}");

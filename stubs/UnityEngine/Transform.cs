@@ -14,7 +14,7 @@ namespace UnityEngine
         public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
         public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
         public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-        public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
+        public Vector3 localEulerAngles => m_LocalRotation.eulerAngles;
 
         public Vector3 position
         {
@@ -31,7 +31,6 @@ namespace UnityEngine
         public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 lossyScale => parent ? Vector3.Scale(parent.lossyScale, m_LocalScale) : m_LocalScale;
         public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         public Transform parent { get => parentTransform; set => SetParent(value); }
         public Transform root => parent ? parent.root : this;
