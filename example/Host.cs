@@ -111,11 +111,7 @@ public static class Host
         var last = pointers.TryGetValue(name, out var p) ? p : position ?? Vector2.zero;
         var data = new PointerEventData { position = position ?? last, delta = (position ?? last) - last };
         pointers[name] = data.position;
-        With<EventTrigger>(name, _ => { });
-        foreach (var trigger in Active().Where(g => g.name == name || g.name == name + "(Clone)").SelectMany(g => g.GetComponents<EventTrigger>()).ToList())
-        {
-            act(trigger, data);
-        }
+        With<EventTrigger>(name, found => found.GetComponents<EventTrigger>().ToList().ForEach(trigger => act(trigger, data)));
     }
 
     // The screen: each active text, field, slider, toggle, button, scroll and image with a sprite or a partial fill.

@@ -260,8 +260,8 @@ namespace UnityEngine
                 {
                     g.destroyed = true;
                     objects.Remove(g);
-                    behaviours.RemoveAll(b => b.gameObject == g);
                 }
+                behaviours.RemoveAll(b => b.destroyed);
                 go.transform.parent?.children.Remove(go.transform);
             }
             else if (o is Component c)

@@ -52,9 +52,7 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent, bool worldPositionStays = true)
         {
-            var worldPosition = position;
-            var worldRotation = rotation;
-            var worldScale = lossyScale;
+            var (worldPosition, worldRotation, worldScale) = worldPositionStays ? (position, rotation, lossyScale) : default;
             parentTransform?.children.Remove(this);
             parentTransform = newParent;
             newParent?.children.Add(this);
