@@ -2,8 +2,9 @@ using System;
 
 public static class Program
 {
-    public static void Main()
+    public static void Main(string[] args)
     {
+        UnityEngine.Random.InitState(args.Length > 0 ? int.Parse(args[0]) : 0);
         Host.Start();
         string line;
         while ((line = Console.ReadLine()) != null)
