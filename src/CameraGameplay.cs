@@ -53,7 +53,7 @@ public class CameraGameplay : MonoBehaviour
             var positionHigh = focusPoint + new Vector3(0, distance, 0);
             var positionObstacle = Vector3.Lerp(positionBase, positionHigh, obstacleness);
             var overlappedColliders = Physics.OverlapCapsule(positionObstacle, focusPoint - forward * playerRadius, playerRadius * 0.125f);
-            if (overlappedColliders.Length > 0 && overlappedColliders[0].gameObject != player.gameObject)
+            if (System.Array.Exists(overlappedColliders, c => c.gameObject != player.gameObject))
             {
                 obstacleness = Mathf.SmoothDamp(obstacleness, 1, ref obstaclenessSpeed, obstaclenessTime);
             }

@@ -53,7 +53,7 @@ public class CityController : MonoBehaviour
         var y = blocksCount - Vector2Int.one;
         var x = index % y.x - y.x / 2;
         var z = index / y.x - y.y / 2;
-        Vector3 centerOffset = new Vector3(y.x % 2 == 0 ? -0.5f * gridSize.x : 0, 0, y.y % 2 == 0 ? -0.5f * gridSize.y : 0);
+        Vector3 centerOffset = new Vector3(y.x % 2 == 0 ? 0.5f * gridSize.x : 0, 0, y.y % 2 == 0 ? 0.5f * gridSize.y : 0);
         return transform.TransformPoint(new Vector3(x * gridSize.x, 0, z * gridSize.y) + centerOffset);
     }
 

@@ -26,8 +26,18 @@ public class ExperimentDependency : MonoBehaviour
         {
             OnExperimentVariant(e.name, e.Variant);
         }
+        else
+        {
+            CheckExperiment();
+            return;
+        }
 
         Satisfied = Satisfied;
+    }
+
+    protected virtual void OnDestroy()
+    {
+        DordeVel.Singleton<Experiments>.Instance.onVariantChanged.RemoveListener(OnExperimentVariant);
     }
 
     void CheckExperiment()

@@ -24,10 +24,10 @@ public class InputController : DordeVel.SingletonScriptableObject<InputControlle
 
     public int DirectionProviderIndex
     {
-        get => Mathf.Clamp(PlayerPrefs.GetInt(directionProviderIndexKey, 0), 0, directionProviders.Length);
+        get => Mathf.Clamp(PlayerPrefs.GetInt(directionProviderIndexKey, 0), 0, directionProviders.Length - 1);
         set
         {
-            value = Mathf.Clamp(value, 0, directionProviders.Length);
+            value = Mathf.Clamp(value, 0, directionProviders.Length - 1);
             PlayerPrefs.SetInt(directionProviderIndexKey, value);
             onDirectionProviderIndexChanged.Invoke(value);
         }

@@ -27,6 +27,15 @@ public abstract class InputDirectionProvider : MonoBehaviour, IInputDirectionPro
         }
     }
 
+    protected virtual void OnDestroy()
+    {
+        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        if (iController)
+        {
+            iController.onDirectionProviderChanged.RemoveListener(OnInputDirectionProviderChanged);
+        }
+    }
+
     protected virtual void OnEnable()
     {
         var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;

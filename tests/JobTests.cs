@@ -63,6 +63,8 @@ public class JobTests : GameTest
         Act("click Pause", "click Quit", "wait 1", "click Options", "toggle Keyboard on", "toggle DebugInfo off", "click Start", "wait 4");
         Assert.Null(Object.FindObjectOfType<InputProviderUIAbsoluteCenter>());
         Assert.Null(Local.GetComponentInChildren<TextMesh>());
+        InputController.Instance.DirectionProviderIndex = 5;
+        Assert.NotNull(Object.FindObjectOfType<InputProviderGyroscope>());
     }
 
     [Fact]
@@ -111,6 +113,10 @@ public class JobTests : GameTest
         Assert.All(blocks, p => Assert.True(Mathf.Abs(p.x) < 40 && Mathf.Abs(p.z) < 40 && (p.x + 10) % 20 == 0 && (p.z + 10) % 20 == 0));
         var points = Enumerable.Range(0, city.SpawnPointsCount).Select(city.GetSpawnPoint).ToList();
         Assert.All(Players.players, p => Assert.Contains(points, s => (s - p.transform.position).magnitude < 0.01f));
+        Set(city, "blocksCount", new Vector2Int(5, 4));
+        city.Init();
+        blocks = Enumerable.Range(0, city.transform.childCount).Select(i => city.transform.GetChild(i).position).ToList();
+        Assert.All(Enumerable.Range(0, city.SpawnPointsCount).Select(city.GetSpawnPoint), s => Assert.Equal(4, blocks.Count(b => (b - s).magnitude < 15)));
     }
 
     [Fact]
@@ -231,6 +237,7 @@ public class JobTests : GameTest
         var variant = PlayerPrefs.GetString("experiment_finish_animation_variant");
         Assert.Contains(variant, new[] { "animated", "plain" });
         Assert.Equal(variant == "animated", Named("WhatsNew").activeSelf);
+        Assert.Equal(variant == "plain", Named("ClassicRewards") != null);
         Act("click Start", "wait 4", "click Pause", "click Quit", "wait 1");
         Assert.Equal(variant, PlayerPrefs.GetString("experiment_finish_animation_variant"));
         Assert.Equal(variant == "animated", Named("WhatsNew").activeSelf);

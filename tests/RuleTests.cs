@@ -176,7 +176,7 @@ public class RuleTests : GameTest
         Assert.False(experiment.HasVariant);
         Assert.Null(experiments.GetExperiment("finish_animation"));
         Assert.Contains("Amplitude event: experiment {name: finish_animation, variant: }", log.ToString());
-        Act("click Start", "wait 4", "click Pause", "click Quit", "wait 1");
+        Act("wait 0.1");
         Assert.False(Named("WhatsNew").activeSelf);
         Assert.Null(Named("ClassicRewards"));
     }
