@@ -50,10 +50,10 @@ public class CityController : MonoBehaviour
     public int SpawnPointsCount => (blocksCount.x - 1) * (blocksCount.y - 1);
     public Vector3 GetSpawnPoint(int index)
     {
-        var y = blocksCount - Vector2Int.one;
-        var x = index % y.x - y.x / 2;
-        var z = index / y.x - y.y / 2;
-        Vector3 centerOffset = new Vector3(y.x % 2 == 0 ? 0.5f * gridSize.x : 0, 0, y.y % 2 == 0 ? 0.5f * gridSize.y : 0);
+        var pointsCount = blocksCount - Vector2Int.one;
+        var x = index % pointsCount.x - pointsCount.x / 2;
+        var z = index / pointsCount.x - pointsCount.y / 2;
+        Vector3 centerOffset = new Vector3(pointsCount.x % 2 == 0 ? 0.5f * gridSize.x : 0, 0, pointsCount.y % 2 == 0 ? 0.5f * gridSize.y : 0);
         return transform.TransformPoint(new Vector3(x * gridSize.x, 0, z * gridSize.y) + centerOffset);
     }
 

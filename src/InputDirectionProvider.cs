@@ -20,37 +20,37 @@ public abstract class InputDirectionProvider : MonoBehaviour, IInputDirectionPro
 
     protected virtual void Awake()
     {
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        if (iController)
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        if (inputController)
         {
-            iController.onDirectionProviderChanged.AddListener(OnInputDirectionProviderChanged);
+            inputController.onDirectionProviderChanged.AddListener(OnInputDirectionProviderChanged);
         }
     }
 
     protected virtual void OnDestroy()
     {
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        if (iController)
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        if (inputController)
         {
-            iController.onDirectionProviderChanged.RemoveListener(OnInputDirectionProviderChanged);
+            inputController.onDirectionProviderChanged.RemoveListener(OnInputDirectionProviderChanged);
         }
     }
 
     protected virtual void OnEnable()
     {
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        if (iController)
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        if (inputController)
         {
-            iController.DirectionProvider = this;
+            inputController.DirectionProvider = this;
         }
     }
 
     protected virtual void OnDisable()
     {
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        if (iController && ReferenceEquals(iController.DirectionProvider, this))
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        if (inputController && ReferenceEquals(inputController.DirectionProvider, this))
         {
-            iController.DirectionProvider = null;
+            inputController.DirectionProvider = null;
         }
     }
 }

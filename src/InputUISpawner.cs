@@ -6,9 +6,9 @@ public class InputUISpawner : MonoBehaviour
 
     void Awake()
     {
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        iController.onDirectionProviderIndexChanged.AddListener(OnDirectionProviderChanged);
-        OnDirectionProviderChanged(iController.DirectionProviderIndex);
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        inputController.onDirectionProviderIndexChanged.AddListener(OnDirectionProviderChanged);
+        OnDirectionProviderChanged(inputController.DirectionProviderIndex);
     }
 
     void OnDestroy()
@@ -23,8 +23,8 @@ public class InputUISpawner : MonoBehaviour
             Destroy(directionProvider.gameObject);
         }
 
-        var iController = DordeVel.SingletonScriptableObject<InputController>.Instance;
-        var providerPrefab = iController.GetDirectionProviderPrefab(index);
+        var inputController = DordeVel.SingletonScriptableObject<InputController>.Instance;
+        var providerPrefab = inputController.GetDirectionProviderPrefab(index);
         if (providerPrefab)
         {
             directionProvider = Object.Instantiate(providerPrefab, transform);

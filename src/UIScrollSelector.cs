@@ -72,12 +72,12 @@ public class UIScrollSelector : MonoBehaviour
 	}
 	public void OnDrag(BaseEventData e)
 	{
-		PointerEventData ppe = e as PointerEventData;
-		if (ppe == null)
+		PointerEventData pointerData = e as PointerEventData;
+		if (pointerData == null)
 		{
 			return;
 		}
-		ScrollNormalizedVelocity = -(ppe.delta / new Vector2(Screen.width, Screen.height) / Time.deltaTime).x;
+		ScrollNormalizedVelocity = -(pointerData.delta / new Vector2(Screen.width, Screen.height) / Time.deltaTime).x;
 	}
 	public void OnDragEnd()
 	{
