@@ -17,10 +17,9 @@ public class FXBuildingDust : MonoBehaviour
         destructable.onHealthChanged.AddListener(OnHealthChanged);
         oldHealthNormalized = destructable.HealthNormalized;
         
-        var iT = transform;
-        for (int i = 0; i < iT.childCount; i++)
+        for (int i = 0; i < transform.childCount; i++)
         {
-            var child = iT.GetChild(i);
+            var child = transform.GetChild(i);
             if (child.CompareTag("FxTemporaire"))
             {
                 dustSpawnPoints.Add(child);

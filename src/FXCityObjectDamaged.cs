@@ -1,5 +1,4 @@
 using UnityEngine;
-using Range = UnityEngine.RangeAttribute;
 
 [RequireComponent(typeof(Destructable))]
 public class FXCityObjectDamaged : MonoBehaviour

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Const = DordeVel.Const;
 using DordeVel;
 
 public class FXController : MonoBehaviour

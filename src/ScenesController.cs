@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.Events;
 using DordeVel;
-using UE = UnityEngine.Events.UnityEvent<string>;
 
 public class ScenesController : Singleton<ScenesController>
 {
@@ -15,9 +14,9 @@ public class ScenesController : Singleton<ScenesController>
 
     public readonly UnityEvent<float> onLoadingProgress = new UnityEventFloat();
 
-    public readonly UE onLoadingStart = new UnityEventString();
-    public readonly UE onLoadingFinish = new UnityEventString();
-    public readonly UE onLoadingFail = new UnityEventString();
+    public readonly UnityEvent<string> onLoadingStart = new UnityEventString();
+    public readonly UnityEvent<string> onLoadingFinish = new UnityEventString();
+    public readonly UnityEvent<string> onLoadingFail = new UnityEventString();
 
     private Coroutine loadRoutine;
 

@@ -30,11 +30,9 @@ public class UIScorePopUps : MonoBehaviour
 		Text popup = Instantiate(scorePopUpPrefab, transform);
 		popup.text = '+' + score.ToString();
 
-		RectTransform tr = popup.rectTransform;
-
 		Vector2 randPos = new Vector2(Random.value, Random.value);
 		popup.rectTransform.anchorMax = randPos;
-		tr.anchorMin = randPos;
+		popup.rectTransform.anchorMin = randPos;
 
 		StartCoroutine(MovePopupRoutine(popup.rectTransform));
 	}
