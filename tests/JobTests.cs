@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test a job of the design, driven as a user drives the example.
+// One test for each thing the game does, driven as a user drives the example.
 public class JobTests : GameTest
 {
     [Fact]
